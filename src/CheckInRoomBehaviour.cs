@@ -135,6 +135,7 @@ public class CheckInRoomBehaviour : MonoBehaviour, IPuzzle
         SetPuzzleActive(false, true);
 
         m_sector.OnPuzzleEnded();
+        infoTextBehaviour.Enter();
     }
 
     void SetPuzzleActive (bool active, bool plataformActive)

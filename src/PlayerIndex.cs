@@ -1,0 +1,7 @@
+public enum PlayerIndex
+{
+    One,
+    Two,
+    Three,
+    Four
+}

@@ -1,0 +1,6 @@
+public enum Scenes
+{
+    MainMenu,
+    Game,
+    Load
+}
