@@ -36,7 +36,7 @@ namespace UnityEngine
         /// <summary>Drops every object, timer and contact, as a fresh start of the player.</summary>
         public static void Reset()
         {
-            foreach (var go in objects) go.destroyed = true;
+            foreach (var o in objects.SelectMany(go => go.components.Append<Object>(go))) o.destroyed = true;
             objects = new List<GameObject>();
             coroutines = new List<Coroutine>();
             invokes = new List<Timer>();
@@ -341,10 +341,13 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Two colliders start touching: Enter at the next physics step, then Stay each step.</summary>
+        /// <summary>Two colliders start touching: Enter now if both are live (else once they are), then Stay each step.</summary>
         public static void Touch(Collider2D a, Collider2D b)
         {
-            if (!contacts.Any(c => c.a == a && c.b == b || c.a == b && c.b == a)) contacts.Add(new Contact { a = a, b = b });
+            if (contacts.Any(c => c.a == a && c.b == b || c.a == b && c.b == a)) return;
+            var contact = new Contact { a = a, b = b, touching = Live(a) && Live(b) };
+            contacts.Add(contact);
+            if (contact.touching) Send(contact, "Enter");
         }
 
         /// <summary>Two colliders stop touching: Exit if they were.</summary>
