@@ -144,21 +144,9 @@ public class JobTests
     public void CupsAreSolvedByTurningTheSticksUntilBothSitInTheBand()
     {
         var game = Game.Match(1);
-        game.Do("wait 8.5", "touch P1 Map/Floor", "touch P1 Map/Sector3/Cups", "press 1 X");
-        var cups = game.Get<PuzzleFatLevelsBehaviour>("Map/Sector3/Cups");
-        Assert.False(cups.IsPuzzleDone);
-
-        // Turning toward a smaller angle fills a cup, toward a larger one drains it.
-        float Turn(Transform cup) => cup.localScale.y < 0.376f ? -0.3f : cup.localScale.y > 0.633f ? 0.3f : 0;
-        float left = 0, right = 0;
-        for (int i = 0; i < 300 && !cups.IsPuzzleDone; i++)
-        {
-            left += Turn(cups.leftCupTransform);
-            right += Turn(cups.rightCupTransform);
-            game.Stick("left", left);
-            game.Stick("right", right);
-            game.Do("wait 0.016");
-        }
+        game.Do("wait 8.5", "touch P1 Map/Floor");
+        Assert.False(game.Get<PuzzleFatLevelsBehaviour>("Map/Sector3/Cups").IsPuzzleDone);
+        var cups = game.TurnCups();
         Assert.True(cups.IsPuzzleDone);
         Assert.Equal("line_correct", cups.leftLine.sprite.name);
         Assert.True(game.Get<PlayerInteractBehaviour>("P1").CanMove);
@@ -193,15 +181,11 @@ public class JobTests
         var game = Game.Match(1);
         game.Do("wait 8.5", "touch P1 Map/Floor");
         Assert.True(game.Playing("Flow"));
+        Assert.NotEmpty(game.Get<PuzzlePipeBehaviour>("Map/Sector1/Pipes1").pipesOnTheGround);
+        game.ReturnPipes();
         foreach (var name in new[] { "Pipes1", "Pipes2" })
         {
             var puzzle = game.Get<PuzzlePipeBehaviour>("Map/Sector1/" + name);
-            Assert.NotEmpty(puzzle.pipesOnTheGround);
-            foreach (var pipe in puzzle.pipesOnTheGround.ToList())
-            {
-                var path = "Map/Sector1/" + pipe.name;
-                game.Do("touch P1 " + path, "press 1 X", "touch P1 Map/Sector1/" + name, "press 1 X", "leave P1 Map/Sector1/" + name, "leave P1 " + path);
-            }
             Assert.True(puzzle.IsPuzzleDone);
             Assert.Equal(4, puzzle.pipesHeld.Count);
         }
