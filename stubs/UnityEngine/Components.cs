@@ -65,7 +65,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => m_parameters[StringToHash(name)] = value;
         public void SetFloat(int id, float value) => m_parameters[id] = value;
         public float GetFloat(string name) => m_parameters.TryGetValue(StringToHash(name), out var v) ? (float)v : 0;
-        public int GetInteger(string name) => m_parameters.TryGetValue(StringToHash(name), out var v) ? (int)v : 0;
 
         public void SetInteger(string name, int value)
         {
@@ -118,9 +117,8 @@ namespace UnityEngine
     {
         public Vector2 velocity;
         public float angularVelocity;
-        public float mass = 1;
         public RigidbodyType2D bodyType;
-        public void AddForce(Vector2 force) => velocity += force * (Time.deltaTime / mass);
+        public void AddForce(Vector2 force) => velocity += force * Time.deltaTime;
     }
 
     public class Collider2D : Behaviour
@@ -242,7 +240,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None, Return, Escape, Space }
+    public enum KeyCode { None, Escape, Space }
 
     /// <summary>Keys and axes that the host sets. A key is down only in the frame after PressKey.</summary>
     public static class Input

@@ -68,8 +68,6 @@ namespace UnityEngine
         }
 
         public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.ActiveObjects().Where(go => go.tag == tag).ToArray();
-
-        public static GameObject Find(string name) => Engine.ActiveObjects().FirstOrDefault(go => go.name == name);
     }
 
     public class Component : Object
@@ -99,8 +97,6 @@ namespace UnityEngine
             get => m_Enabled;
             set { m_Enabled = value; Engine.Refresh(this); }
         }
-
-        public bool isActiveAndEnabled => live;
         internal override bool Enabled => m_Enabled;
     }
 
