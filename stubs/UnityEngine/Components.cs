@@ -31,18 +31,12 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        static readonly Dictionary<int, string> names = new Dictionary<int, string>();
         [SerializeField] List<AnimationClip> m_clips = new List<AnimationClip>();
         readonly Dictionary<int, object> m_parameters = new Dictionary<int, object>();
         AnimationClip m_playing;
         float m_clipTime;
 
-        public static int StringToHash(string name)
-        {
-            int hash = name.Aggregate(17, (h, ch) => h * 31 + ch);
-            names[hash] = name;
-            return hash;
-        }
+        public static int StringToHash(string name) => name.Aggregate(17, (h, ch) => h * 31 + ch);
 
         public void AddClip(AnimationClip clip) => m_clips.Add(clip);
 

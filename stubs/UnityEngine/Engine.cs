@@ -79,22 +79,24 @@ namespace UnityEngine
             frame++;
             time += frameTime;
             Input.BeginFrame();
-            foreach (var mb in Scripts().Where(mb => !mb.started))
+            // Scripts created during the frame get Start next frame, so one list serves every phase.
+            var scripts = objects.SelectMany(go => go.components).OfType<MonoBehaviour>().ToList();
+            foreach (var mb in scripts.Where(mb => !mb.started))
             {
                 if (!mb.live) continue;
                 mb.started = true;
                 Call(mb, "Start");
             }
-            Message("FixedUpdate");
-            foreach (var body in ActiveObjects().SelectMany(go => go.components).OfType<Rigidbody2D>().ToList())
+            Message(scripts, "FixedUpdate");
+            foreach (var body in Object.FindObjectsOfType<Rigidbody2D>())
             {
                 if (body.bodyType != RigidbodyType2D.Static) body.transform.position += (Vector3)(body.velocity * frameTime);
             }
             PhysicsStep();
-            Message("Update");
+            Message(scripts, "Update");
             RunTimers();
-            Message("LateUpdate");
-            foreach (var animator in ActiveObjects().SelectMany(go => go.components).OfType<Animator>().ToList())
+            Message(scripts, "LateUpdate");
+            foreach (var animator in Object.FindObjectsOfType<Animator>())
             {
                 animator.Advance(frameTime);
             }
@@ -116,11 +118,9 @@ namespace UnityEngine
             }
         }
 
-        static List<MonoBehaviour> Scripts() => objects.SelectMany(go => go.components).OfType<MonoBehaviour>().ToList();
-
-        static void Message(string name)
+        static void Message(List<MonoBehaviour> scripts, string name)
         {
-            foreach (var mb in Scripts())
+            foreach (var mb in scripts)
             {
                 if (mb.live && mb.started) Call(mb, name);
             }
