@@ -109,7 +109,7 @@ public static class GameScenes
         camera.transform.position = new Vector3(0, 0, -10);
         camera.AddComponent<Camera>();
         camera.AddComponent<ResizeCamera>();
-        var cameraAnimator = Anim(camera);
+        var cameraAnimator = Anim(camera, new AnimationClip { name = "Zoom", length = 1, trigger = "ZoomBigG", loop = true });
         var shake = camera.AddComponent<CameraShakeBehaviour>();
 
         var gameCanvas = Obj("GameCanvas");
@@ -255,12 +255,13 @@ public static class GameScenes
             Puzzle(puzzle, sector1, 0.01f);
             puzzle.tooltip = Tooltip(p);
             puzzle.startingLayer = 1;
-            Set(puzzle, "pipePlaces", Enumerable.Range(0, 4).Select(i => Obj("Place" + i, p, y: 0.5f * i).transform).ToArray());
+            Set(puzzle, "pipePlaces", Enumerable.Range(0, 3).Select(i => Obj("Place" + i, p, y: 0.5f * i).transform).ToArray());
             Set(puzzle, "blood", Enumerable.Range(0, 4).Select(i => Renderer(Obj("Blood" + i, p, active: false), "blood").gameObject).ToArray());
             puzzle.pipesOnTheGround = new List<PipeBehaviour>();
-            puzzle.pipesHeld = Enumerable.Range(0, 4).Select(i =>
+            // The front of pipesHeld stands on the highest place.
+            puzzle.pipesHeld = Enumerable.Range(0, 3).Select(i =>
             {
-                var o = Obj("Pipe" + n + "_" + i, sector1.gameObject, x: 2 * n - 3, y: 0.5f * i);
+                var o = Obj("Pipe" + n + "_" + i, sector1.gameObject, x: 2 * n - 3, y: 0.5f * (2 - i));
                 var pipe = o.AddComponent<PipeBehaviour>();
                 pipe.puzzleBehaviour = puzzle;
                 pipe.renderer = Renderer(o, "pipe");

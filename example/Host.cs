@@ -61,7 +61,7 @@ public class Host
                     Engine.Leave(Collider(a[1]), Collider(a[2]));
                     break;
                 case "show":
-                    Show(a.Length > 1 ? Find(a[1]) : null);
+                    Show(a.Length > 1 ? Find(text.Substring(4).Trim()) : null, asked: true);
                     break;
                 case "screen":
                     Screen.width = int.Parse(a[1]);
@@ -104,24 +104,24 @@ public class Host
         Engine.Touch(a, b);
     }
 
-    static void Show(GameObject go, string indent = "")
+    static void Show(GameObject go, string indent = "", bool asked = false)
     {
         if (go == null)
         {
             foreach (var root in Engine.Roots) Engine.Out.WriteLine(Describe(root));
             return;
         }
-        Engine.Out.WriteLine(indent + Describe(go));
+        Engine.Out.WriteLine(indent + Describe(go, asked));
         for (int i = 0; i < go.transform.childCount; i++) Show(go.transform.GetChild(i).gameObject, indent + "  ");
     }
 
-    static string Describe(GameObject go)
+    static string Describe(GameObject go, bool asked = false)
     {
         var parts = new List<string> { go.name };
         if (!go.activeSelf) parts.Add("[inactive]");
         var t = go.transform;
-        if (go.GetComponent<Rigidbody2D>() != null) parts.Add("at " + (Vector2)t.position);
-        if (t.eulerAngles.z != 0) parts.Add("rotation " + t.eulerAngles.z.ToString("0.##", CultureInfo.InvariantCulture));
+        if (asked || go.GetComponent<Rigidbody2D>() != null) parts.Add("at " + t.position);
+        if (!t.eulerAngles.Equals(default(Vector3))) parts.Add("rotation " + t.eulerAngles);
         if (t.localScale.x != 1 || t.localScale.y != 1) parts.Add("scale " + (Vector2)t.localScale);
         foreach (var c in go.GetComponents<Component>())
         {
@@ -131,8 +131,10 @@ public class Host
                 case Image image: parts.Add("image " + image.sprite?.name); break;
                 case SpriteRenderer r:
                     parts.Add("sprite " + r.sprite?.name + (r.color.Equals(Color.white) ? "" : " colour " + r.color));
+                    if (r.material.GetFloat("_FlashAmount") != 0) parts.Add("flash " + r.material.GetFloat("_FlashAmount").ToString("0.##", CultureInfo.InvariantCulture));
                     break;
                 case Animator animator when animator.currentClip != null: parts.Add("plays " + animator.currentClip); break;
+                case Camera camera: parts.Add("size " + camera.orthographicSize.ToString("0.##", CultureInfo.InvariantCulture)); break;
                 case AudioSource source when source.isPlaying: parts.Add("audio " + source.clip?.name); break;
             }
         }

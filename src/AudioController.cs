@@ -90,9 +90,16 @@ public class AudioController : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Stops one playing sound of the clip: callers that share a clip pair each Play with one stop.
+    /// </summary>
     public void StopSound(AudioClip clip)
     {
-        Stop(s => s.player.audioSource.clip == clip);
+        Sound sound = m_sounds.Find(s => s.player.IsPlaying && s.player.audioSource.clip == clip);
+        if (sound != null)
+        {
+            sound.player.audioSource.Stop();
+        }
     }
 
     /// <summary>

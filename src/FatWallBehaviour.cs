@@ -75,6 +75,11 @@ public class FatWallBehaviour : MonoBehaviour
         switch (life)
         {
         case 3:
+            for (int i = 0; i < firstDamage.Length; i++)
+            {
+                firstDamage[i].SetActive(true);
+            }
+
             for (int i = 0; i < secondDamage.Length; i++)
             {
                 secondDamage[i].SetActive(true);

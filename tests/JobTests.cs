@@ -181,13 +181,16 @@ public class JobTests
         var game = Game.Match(1);
         game.Do("wait 8.5", "touch P1 Map/Floor");
         Assert.True(game.Playing("Flow"));
-        Assert.NotEmpty(game.Get<PuzzlePipeBehaviour>("Map/Sector1/Pipes1").pipesOnTheGround);
+        var held = game.Get<PuzzlePipeBehaviour>("Map/Sector1/Pipes1").pipesHeld.Count;
+        Assert.InRange(held, 1, 2);
+        Assert.True(game.Find("Map/Sector1/Pipes1/Blood" + held).activeSelf);
+        Assert.True(game.Find("Map/Sector1/Pipes1/Blood3").activeSelf);
         game.ReturnPipes();
         foreach (var name in new[] { "Pipes1", "Pipes2" })
         {
             var puzzle = game.Get<PuzzlePipeBehaviour>("Map/Sector1/" + name);
             Assert.True(puzzle.IsPuzzleDone);
-            Assert.Equal(4, puzzle.pipesHeld.Count);
+            Assert.Equal(new[] { 2, 1, 0 }.Select(i => game.Find($"Map/Sector1/{name}/Place{i}").transform.position), puzzle.pipesHeld.Select(p => p.transform.position));
         }
         Assert.False(game.Get<SectorBehaviour>("Map/Sector1").ArePuzzlesRunning);
         Assert.False(game.Playing("Flow"));
@@ -263,10 +266,11 @@ public class JobTests
         var player = game.Get<PlayerMovementBehaviour>("P1");
         Assert.Equal(2, player.transform.position.x, 1);
 
-        game.Do("press 1 A");
-        Assert.Equal(10, player.Velocity.y);
-        game.Do("wait 1");
-        Assert.True(player.transform.position.y > -3);
+        game.Do("press 1 A", "leave P1 Map/Floor", "wait 0.5");
+        Assert.True(player.transform.position.y > -2);
+        Assert.True(player.Velocity.y < 0);
+        game.Do("touch P1 Map/Floor", "wait 0.1");
+        Assert.Equal(-3, player.transform.position.y);
         Assert.Equal(0, player.Velocity.y);
 
         game.Do("wait 7.5", "touch P1 Map/Sector1/Pipe1_0");

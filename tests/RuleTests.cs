@@ -129,7 +129,7 @@ public class RuleTests
     }
 
     [Fact]
-    public void FatWallsFollowTheirChanceAndABounceCountsAsOneHit()
+    public void FatWallsFollowTheirChanceAndABounceCountsAsOneHitAndARisenWallIsWhole()
     {
         var game = Game.Match(1);
         var walls = game.Get<FatWallsController>("Map/FatWalls");
@@ -145,6 +145,11 @@ public class RuleTests
         Assert.True(game.Find("Map/FatWalls/Wall1/SecondGlobe").activeSelf);
         game.Do("leave P1 Map/FatWalls/Wall1", "wait 0.5", "touch P1 Map/FatWalls/Wall1");
         Assert.False(game.Find("Map/FatWalls/Wall1/SecondGlobe").activeSelf);
+
+        game.Do("leave P1 Map/FatWalls/Wall1", "wait 0.5", "touch P1 Map/FatWalls/Wall1", "leave P1 Map/FatWalls/Wall1", "wait 0.6");
+        walls.OnFoodEaten(100);
+        Assert.True(game.Find("Map/FatWalls/Wall1/FirstGlobe").activeSelf);
+        Assert.True(game.Find("Map/FatWalls/Wall1/SecondGlobe").activeSelf);
     }
 
     [Fact]
@@ -157,7 +162,7 @@ public class RuleTests
     }
 
     [Fact]
-    public void AudioReusesAFinishedPlayerAndStopsByType()
+    public void AudioReusesAFinishedPlayerAndStopsOneSoundOfAClipOrAllOfAType()
     {
         var game = new Game();
         var audio = AudioController.Instance;
@@ -166,6 +171,9 @@ public class RuleTests
         audio.Play("SoundEffects/BloodFlow/Flow", AudioController.SoundType.SoundEffect2D, 1, true);
         audio.Play("SoundEffects/Music/Unhealthy_Heart", AudioController.SoundType.Music, 1, true);
         Assert.Equal(2, Object.FindObjectsOfType<AudioSource>().Length);
+        audio.Play("SoundEffects/BloodFlow/Flow", AudioController.SoundType.SoundEffect2D, 1, true);
+        audio.StopSound(Resources.Load<AudioClip>("SoundEffects/BloodFlow/Flow"));
+        Assert.True(game.Playing("Flow"));
 
         audio.StopAllSounds();
         Assert.False(game.Playing("Flow"));

@@ -91,7 +91,7 @@ namespace UnityEngine
             if (clip == null || !live) return;
             float from = m_clipTime;
             m_clipTime += dt;
-            foreach (var e in clip.events.Where(e => e.time > from && e.time <= m_clipTime + 1e-4f).ToList())
+            foreach (var e in clip.events.Where(e => e.time > from + 1e-4f && e.time <= m_clipTime + 1e-4f).ToList())
             {
                 if (m_playing != clip || !live) return;
                 SendMessage(e.functionName, e.intParameter);
