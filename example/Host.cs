@@ -131,7 +131,8 @@ public class Host
                 case Image image: parts.Add("image " + image.sprite?.name); break;
                 case SpriteRenderer r:
                     parts.Add("sprite " + r.sprite?.name + (r.color.Equals(Color.white) ? "" : " colour " + r.color));
-                    if (r.material.GetFloat("_FlashAmount") != 0) parts.Add("flash " + r.material.GetFloat("_FlashAmount").ToString("0.##", CultureInfo.InvariantCulture));
+                    var flash = r.material.GetFloat("_FlashAmount");
+                    if (flash != 0) parts.Add("flash " + flash.ToString("0.##", CultureInfo.InvariantCulture));
                     break;
                 case Animator animator when animator.currentClip != null: parts.Add("plays " + animator.currentClip); break;
                 case Camera camera: parts.Add("size " + camera.orthographicSize.ToString("0.##", CultureInfo.InvariantCulture)); break;

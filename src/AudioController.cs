@@ -57,7 +57,7 @@ public class AudioController : MonoBehaviour
     /// </summary>
     public void Play(AudioClip clip, SoundType type, float volume = 1f, bool loop = false, bool onlyIfNotPlaying = false, float duration = 0f, float pitch = 1f)
     {
-        if (onlyIfNotPlaying && m_sounds.Exists(s => s.player.IsPlaying && s.player.audioSource.clip == clip))
+        if (onlyIfNotPlaying && Playing(clip) != null)
         {
             return;
         }
@@ -95,7 +95,7 @@ public class AudioController : MonoBehaviour
     /// </summary>
     public void StopSound(AudioClip clip)
     {
-        Sound sound = m_sounds.Find(s => s.player.IsPlaying && s.player.audioSource.clip == clip);
+        Sound sound = Playing(clip);
         if (sound != null)
         {
             sound.player.audioSource.Stop();
@@ -113,6 +113,11 @@ public class AudioController : MonoBehaviour
     public void StopEverything()
     {
         Stop(s => true);
+    }
+
+    private Sound Playing(AudioClip clip)
+    {
+        return m_sounds.Find(s => s.player.IsPlaying && s.player.audioSource.clip == clip);
     }
 
     private void Stop(System.Predicate<Sound> match)
