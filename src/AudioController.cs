@@ -71,8 +71,6 @@ public class AudioController : MonoBehaviour
             m_sounds.Add(sound);
         }
 
-        // A stop still pending from the player's last sound must not cut this one short.
-        sound.player.CancelInvoke();
         sound.type = type;
         sound.volume = volume;
         sound.player.Play(clip, loop, volume * m_volumes[type], duration, pitch);

@@ -450,6 +450,11 @@ public class BigGController : MonoBehaviour {
 
 		fatWallController.OnFoodEaten (fatStuffs [m_selectedID].BlockChance, fatStuffs[m_selectedID].BarrierToActivate);
 
+		// A sector that fell while the meal arrived may have started the death, which eating must not undo.
+		if (m_state == BigGState.BigG_Dying) {
+			return;
+		}
+
 		if (fatStuffs [m_selectedID].Type != FatStuffsType.Refri && fatStuffs [m_selectedID].Type != FatStuffsType.SuperFreezeRefri) {
 			m_state = BigGState.BigG_Eating;
 		} else {

@@ -4,6 +4,7 @@ using UnityEngine;
 public class CameraShakeBehaviour : MonoBehaviour {
 
 	private Coroutine m_shakeCorotine;
+	private Vector3 m_origPos;
 
 	public void StartShake(float intensity = 0.05f, float time = 0.5f)
 	{
@@ -11,6 +12,7 @@ public class CameraShakeBehaviour : MonoBehaviour {
 		{
 			StopCoroutine(m_shakeCorotine);
 			m_shakeCorotine = null;
+			transform.position = m_origPos;
 		}
 
 		m_shakeCorotine = StartCoroutine(shake(intensity, time));
@@ -19,7 +21,7 @@ public class CameraShakeBehaviour : MonoBehaviour {
 	IEnumerator shake(float intensity, float targTime)
 	{
 		var time = 0f;
-		var origPos = transform.position;
+		var origPos = m_origPos = transform.position;
 		while (time < targTime)
 		{
 			time += Time.deltaTime;

@@ -153,6 +153,7 @@ public class CheckInRoomBehaviour : MonoBehaviour, IPuzzle
             {
                 m_buttons[i].SetActiveButton(false, plataformActive);
             }
+            m_players.Clear();
         }
 
         m_isPuzzleActive = active;

@@ -43,7 +43,8 @@ public class PlayAndRemove : MonoBehaviour
         audioSource.volume = volume;
         audioSource.pitch = pitch;
 
-        // Play, and stop when done
+        // Play, and stop when done; a stop still pending from the last clip must not cut this one
+        CancelInvoke();
         audioSource.Play();
         if (!loop)
         {

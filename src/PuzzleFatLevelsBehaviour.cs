@@ -69,6 +69,8 @@ public class PuzzleFatLevelsBehaviour : MonoBehaviour, IPuzzle
 
     public void Die()
     {
+        // The cups stop with the sector, so their controls can't end the puzzle a second time.
+        StopAllCoroutines();
         onPuzzleEnd();
         animator.SetTrigger(DIE_ANIMATION);
     }

@@ -79,6 +79,10 @@ public class SectorBehaviour : MonoBehaviour
         }
 
         alarm.SetAlarmOn(true);
+        if (m_deathWatchRoutine != null)
+        {
+            StopCoroutine(m_deathWatchRoutine);
+        }
         m_deathWatchRoutine = StartCoroutine(deathWatch());
 
         if (callback_OnRunningStateChanged != null)
@@ -178,6 +182,7 @@ public class SectorBehaviour : MonoBehaviour
         {
             yield return null;
         }
+        m_deathWatchRoutine = null;
 
         if (!IsAlive)
         {
@@ -191,7 +196,7 @@ public class SectorBehaviour : MonoBehaviour
     {
         // Catches deaths that happen while no death watch is running. m_isDead keeps the kill from
         // repeating.
-        if (!IsAlive && !m_isDead)
+        if (!IsAlive && !m_isDead && m_deathWatchRoutine == null)
         {
             KillSector();
         }

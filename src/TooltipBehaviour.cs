@@ -46,6 +46,8 @@ public class TooltipBehaviour : MonoBehaviour {
 
     public void ShowPrimaryTooltip()
     {
+        // Clears a secondary tooltip first, which SetTooltipActive would only reposition.
+        SetTooltipActive(false);
         SetTooltipActive(true);
     }
 
@@ -85,8 +87,8 @@ public class TooltipBehaviour : MonoBehaviour {
         {
             foreach (PlayerInteractBehaviour player in playersInTrigger)
             {
-                // Unlike OnTriggerEnter2D, this assumes shouldShowTooltip is set.
-                if (shouldShowTooltip(player))
+                // As in OnTriggerEnter2D, a missing shouldShowTooltip doesn't veto.
+                if (shouldShowTooltip == null || shouldShowTooltip(player))
                 {
                     SetTooltipActive(true);
                     if (onPlayerEnter != null)

@@ -338,5 +338,12 @@ public class JobTests
         Assert.NotEqual(0, camera.position.x);
         game.Do("wait 0.5");
         Assert.Equal(0, camera.position.x);
+
+        // A shake started during another ends where the first began.
+        Object.FindObjectOfType<CameraShakeBehaviour>().StartShake();
+        game.Do("wait 0.1");
+        Object.FindObjectOfType<CameraShakeBehaviour>().StartShake();
+        game.Do("wait 0.6");
+        Assert.Equal(0, camera.position.x);
     }
 }

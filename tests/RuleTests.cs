@@ -47,6 +47,13 @@ public class RuleTests
         game.Do("wait 9");
         Assert.True(game.Get<SectorBehaviour>("Map/Sector1").ArePuzzlesRunning);
         Assert.Equal(0.5f, game.Find("Map/Sector3/Cups/LeftContent").transform.localScale.y);
+
+        // Food eaten again while its puzzles run leaves one death watch, which a silent kill stops.
+        var running = game.Get<SectorBehaviour>("Map/Sector1");
+        running.OnFoodEaten();
+        running.KillSector(true);
+        game.Do("wait 0.1");
+        Assert.False(game.Playing("Gore"));
     }
 
     [Fact]
@@ -129,6 +136,27 @@ public class RuleTests
     }
 
     [Fact]
+    public void CheckInRoomForgetsWhoStoodOnItsButtonsWhenASecondPuzzleStopsIt()
+    {
+        var game = Game.Match(2);
+        var room = game.Get<CheckInRoomBehaviour>("Map/Sector6/CheckInRoom");
+        game.Do("wait 8.5");
+        game.ReturnPipes();
+        game.TurnCups();
+        game.Do("wait 0.1", "touch P2 Map/Sector6/CheckInRoom/Button0", "wait 0.1");
+        Assert.True(room.IsPuzzleActive);
+
+        game.Get<SectorBehaviour>("Map/Sector3").OnFoodEaten();
+        game.Do("wait 0.1", "leave P2 Map/Sector6/CheckInRoom/Button0", "leave P1 Map/Sector3/Cups", "wait 0.6");
+        Assert.False(room.IsPuzzleActive);
+        game.TurnCups();
+        game.Do("wait 0.1", "touch P1 Map/Sector6/CheckInRoom/Button1", "wait 0.1");
+        Assert.False(room.IsPuzzleDone);
+        game.Do("touch P2 Map/Sector6/CheckInRoom/Button0", "wait 0.1");
+        Assert.True(room.IsPuzzleDone);
+    }
+
+    [Fact]
     public void FatWallsFollowTheirChanceAndABounceCountsAsOneHitAndARisenWallIsWhole()
     {
         var game = Game.Match(1);
@@ -180,5 +208,12 @@ public class RuleTests
         Assert.True(game.Playing("Unhealthy_Heart"));
         audio.StopEverything();
         Assert.False(game.Playing("Unhealthy_Heart"));
+
+        // The stop a stopped sound left pending does not cut the loop that takes its player.
+        audio.Play("SoundEffects/Minigame/Right", AudioController.SoundType.SoundEffect2D);
+        audio.StopAllSounds();
+        audio.Play("SoundEffects/BloodFlow/Flow", AudioController.SoundType.SoundEffect2D, 1, true);
+        game.Do("wait 0.3");
+        Assert.True(game.Playing("Flow"));
     }
 }
