@@ -102,7 +102,7 @@ public class BigGController : MonoBehaviour {
 		m_sectors = FindObjectsOfType<SectorBehaviour>().ToList();
 		// Damage is applied when the sprite controller reports that eating began, not when the
 		// meal is served, so the intro animation plays before any sector is hit.
-		spriteController.onStartedEating = new Action (DoSectorDamage);
+		spriteController.onStartedEating = DoSectorDamage;
 
 		for (int i = 0; i < m_sectors.Count; i++) {
 			// Each sector that falls costs one life. life can go below zero when several sectors
@@ -416,13 +416,11 @@ public class BigGController : MonoBehaviour {
 	/// </summary>
 	void SortFoods ()
 	{
-		int result = m_fatStuffProgression++;
+		m_selectedID = m_fatStuffProgression++;
 
 		if (m_fatStuffProgression >= fatStuffs.Count) {
 			m_fatStuffProgression = 0;
 		}
-
-		m_selectedID = result;
 	}
 
 	void GetSectorsToDamage ()

@@ -107,7 +107,7 @@ public class FatWallBehaviour : MonoBehaviour
 
     void SpawnParticle (Vector3 pos)
     {
-        GameObject  obj = (GameObject) Instantiate(particlePrefab, pos, Quaternion.identity);
+        GameObject  obj = Instantiate(particlePrefab, pos, Quaternion.identity);
         Destroy(obj, particleLifeTime);
     }
 

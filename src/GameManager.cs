@@ -18,11 +18,10 @@ public class GameManager : MonoBehaviour
 	/// </summary>
 	public GameManager()
 	{
-		var aux = new Dictionary<Scenes, string>();
-		aux.Add(Scenes.MainMenu, "Scene_Menu");
-        aux.Add(Scenes.Game, "Scene_Game");
-        aux.Add(Scenes.Load, "Load");
-        scenesNames = aux;
+		scenesNames = new Dictionary<Scenes, string>();
+		scenesNames.Add(Scenes.MainMenu, "Scene_Menu");
+        scenesNames.Add(Scenes.Game, "Scene_Game");
+        scenesNames.Add(Scenes.Load, "Load");
 	}
 
 	/// <summary>

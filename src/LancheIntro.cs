@@ -83,8 +83,7 @@ public class LancheIntro : MonoBehaviour {
 	{
 		// The int overload of Range excludes the max, so every index stays within the array.
 		int randomIndex = UnityEngine.Random.Range (0, nameList.Length);
-		string name = nameList [randomIndex];
-		return name;
+		return nameList [randomIndex];
 	}
 
 	void OnAnimationCompleted ()

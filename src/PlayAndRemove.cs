@@ -29,7 +29,7 @@ public class PlayAndRemove : MonoBehaviour
         if (!audioSource)
         {
             // Created on first play when none is assigned, and later calls reuse it.
-            audioSource = gameObject.AddComponent<AudioSource>() as AudioSource;
+            audioSource = gameObject.AddComponent<AudioSource>();
         }
 
         // Don't play on awake

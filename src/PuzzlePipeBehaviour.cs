@@ -80,8 +80,7 @@ public class PuzzlePipeBehaviour : MonoBehaviour, IPuzzle
             return;
         }
 
-        ICollectble col = player.currentCollectble;
-        PipeBehaviour pipe = col as PipeBehaviour;
+        PipeBehaviour pipe = player.currentCollectble as PipeBehaviour;
         if (pipe != null)
         {
             // The slot and sorting layer come from the held count before insertion; with 2 held

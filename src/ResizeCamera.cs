@@ -12,7 +12,7 @@ public class ResizeCamera : MonoBehaviour
     void Start()
     {
         float targetAspect = TARGET_WIDTH / TARGET_HEIGHT;
-        float windowaspect = (float)Screen.width / (float)Screen.height;
+        float windowaspect = (float)Screen.width / Screen.height;
 
         // A wider or equal window keeps the target height. A narrower one raises the size so the
         // target width still fits: 1280/19/4 = 9.47 units at 720 px, times
