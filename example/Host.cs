@@ -24,54 +24,54 @@ public class Host
         var text = line.Split('#')[0].Trim();
         if (text.Length == 0) return;
         Engine.Out.WriteLine("> " + text);
-        var a = text.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        var words = text.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         try
         {
-            switch (a[0])
+            switch (words[0])
             {
                 case "menu":
                     var menu = Object.FindObjectOfType<MainMenuBehaviour>();
-                    menu.SetDifficulty((int)Enum.Parse<Difficulty>(a[2], true));
-                    menu.Play(int.Parse(a[1]));
+                    menu.SetDifficulty((int)Enum.Parse<Difficulty>(words[2], true));
+                    menu.Play(int.Parse(words[1]));
                     Engine.Step();
                     break;
                 case "wait":
-                    Engine.Run(Number(a[1]));
+                    Engine.Run(Number(words[1]));
                     break;
                 case "press":
-                    Input.PressKey("Joystick" + int.Parse(a[1]) + "Button" + (int)Enum.Parse<XboxButton>(a[2], true));
+                    Input.PressKey("Joystick" + int.Parse(words[1]) + "Button" + (int)Enum.Parse<XboxButton>(words[2], true));
                     Engine.Step();
                     break;
                 case "stick":
-                    var stick = a[2] == "left" ? "LeftStick" : a[2] == "right" ? "RightStick" : throw new ArgumentException("left or right");
-                    Input.SetAxis("Joystick" + int.Parse(a[1]) + stick + "X", Number(a[3]));
-                    Input.SetAxis("Joystick" + int.Parse(a[1]) + stick + "Y", Number(a[4]));
+                    var stick = words[2] == "left" ? "LeftStick" : words[2] == "right" ? "RightStick" : throw new ArgumentException("left or right");
+                    Input.SetAxis("Joystick" + int.Parse(words[1]) + stick + "X", Number(words[3]));
+                    Input.SetAxis("Joystick" + int.Parse(words[1]) + stick + "Y", Number(words[4]));
                     break;
                 case "key":
-                    Input.PressKey(Enum.Parse<KeyCode>(a[1], true).ToString());
+                    Input.PressKey(Enum.Parse<KeyCode>(words[1], true).ToString());
                     Engine.Step();
                     break;
                 case "axis":
-                    Input.SetAxis(a[1], Number(a[2]));
+                    Input.SetAxis(words[1], Number(words[2]));
                     break;
                 case "touch":
-                    Touch(Collider(a[1]), Collider(a[2]));
+                    Touch(Collider(words[1]), Collider(words[2]));
                     break;
                 case "leave":
-                    Engine.Leave(Collider(a[1]), Collider(a[2]));
+                    Engine.Leave(Collider(words[1]), Collider(words[2]));
                     break;
                 case "show":
-                    Show(a.Length > 1 ? Find(text.Substring(4).Trim()) : null, asked: true);
+                    Show(words.Length > 1 ? Find(text.Substring(4).Trim()) : null, asked: true);
                     break;
                 case "screen":
-                    Screen.width = int.Parse(a[1]);
-                    Screen.height = int.Parse(a[2]);
+                    Screen.width = int.Parse(words[1]);
+                    Screen.height = int.Parse(words[2]);
                     break;
                 case "seed":
-                    Random.InitState(int.Parse(a[1]));
+                    Random.InitState(int.Parse(words[1]));
                     break;
                 default:
-                    throw new ArgumentException("unknown command " + a[0]);
+                    throw new ArgumentException("unknown command " + words[0]);
             }
         }
         catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException || e is NullReferenceException)

@@ -139,8 +139,8 @@ public class BigGController : MonoBehaviour {
 	{
 		fatStuffs = new List<FatStuff> ();
 		
-		// The run depends on player count. Any other count leaves the list empty, and SortFoods
-		// would then pick index 0 of an empty list.
+		// The run depends on player count. Any other count leaves the list empty, and
+		// SelectNextFood would then pick index 0 of an empty list.
 		switch(GameManager.instance.numOfPlayers){
 		case 1:
 			fatStuffs.Add (new FatStuff (){ BlockChance = 05, DamagedSectos = new int[]{ 1, 3 }, Duration = 25f, Type = FatStuffsType.lanche1 });
@@ -372,7 +372,7 @@ public class BigGController : MonoBehaviour {
 	{
 		// The meal must be picked before lancheArrive and GetSectorsToDamage, because both read
 		// m_selectedID.
-		SortFoods ();
+		SelectNextFood ();
 
 		if (lancheArrive != null) {
 			lancheArrive (fatStuffs [m_selectedID]);
@@ -414,7 +414,7 @@ public class BigGController : MonoBehaviour {
 	/// Serves meals in list order and wraps around. With 7 meals the indices run 0 to 6, then back
 	/// to 0.
 	/// </summary>
-	void SortFoods ()
+	void SelectNextFood ()
 	{
 		m_selectedID = m_fatStuffProgression++;
 

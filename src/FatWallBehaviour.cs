@@ -134,21 +134,21 @@ public class FatWallBehaviour : MonoBehaviour
 
     void OnCollisionEnter2D (Collision2D collision)
     {
-        PlayerInteractBehaviour phat = collision.gameObject.GetComponent<PlayerInteractBehaviour>();
-        if (phat != null)
+        PlayerInteractBehaviour player = collision.gameObject.GetComponent<PlayerInteractBehaviour>();
+        if (player != null)
         {
             // Touching again within exitWait of leaving cancels the pending exit and deals no
             // damage, so a brief bounce counts as one hit.
-            if (playersExitWait.ContainsKey(phat))
+            if (playersExitWait.ContainsKey(player))
             {
-                StopCoroutine(playersExitWait[phat]);
-                playersExitWait.Remove(phat);
+                StopCoroutine(playersExitWait[player]);
+                playersExitWait.Remove(player);
             }
-            else if (!playersOnCooldown.Contains(phat))
+            else if (!playersOnCooldown.Contains(player))
             {
                 // The player can't damage again until exitWait plus damageCooldown after leaving,
                 // 0.1 + 0.3 = 0.4 s by default.
-                playersOnCooldown.Add(phat);
+                playersOnCooldown.Add(player);
                 --life;
                 SetActiveGlobes();
 

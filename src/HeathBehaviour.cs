@@ -7,7 +7,7 @@ public class HeathBehaviour : MonoBehaviour {
 	/// <summary>
 	/// Counts sectors lost so far, not lives left.
 	/// </summary>
-	private int m_life;
+	private int m_sectorsDestroyed;
 
 	public void Start(){
 		// Plain assignment, not +=, so this replaces any other handler on OnSectorDestroyed.
@@ -17,10 +17,11 @@ public class HeathBehaviour : MonoBehaviour {
 	void OnSectorDestroyed ()
 	{
 		print ("Setor destrouido!!");
-		m_life++;
+		m_sectorsDestroyed++;
 
-		// Hides the first m_life icons. It throws once m_life is larger than lifeBar.Length.
-		for (int i = 0; i < m_life; i++) {
+		// Hides the first m_sectorsDestroyed icons. It throws once m_sectorsDestroyed is larger than
+		// lifeBar.Length.
+		for (int i = 0; i < m_sectorsDestroyed; i++) {
 			lifeBar [i].SetActive (false);
 		}
 	}
