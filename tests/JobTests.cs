@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>One test for each job in JOBS.md, played through the host's scenes and commands.</summary>
+/// <summary>One test for each job the game does, played through the host's scenes and commands.</summary>
 public class JobTests
 {
     [Fact]
